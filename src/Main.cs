@@ -24,8 +24,8 @@ namespace ZalraDex
     {
         #region Application Data
         private const string AppTitle = "ETC Vault";
-        private const string Domain = "https://timeclock.albetix.com";
-        private const string LoginPage = Domain + "/Login";
+        private static readonly string Domain = System.Configuration.ConfigurationManager.AppSettings["Domain"];
+        private static readonly string LoginPage = Domain + "/Login";
         private string companyLogin;
         private string username;
         #endregion
