@@ -20,6 +20,8 @@ namespace ZalraDex.Tests
             Get<Button>("SetupPasswordSetupButton").PerformClick();
             Assert.Equal(new[] { "Code not found" }, Messages);
             Assert.True(Get<Panel>("SetupPasswordPanel").Visible);
+            /* As a user's next click comes after the web view has reloaded behind the message box */
+            PumpUntil(() => !Get<WebBrowser>("WebBrowser").IsBusy);
 
             Get<TextBox>("SetupPasswordTextBox").Text = DeauthorizationCode;
             Get<Button>("SetupPasswordSetupButton").PerformClick();
