@@ -40,7 +40,7 @@ namespace ZalraDex.Tests
 
         static Harness()
         {
-            /* Under Mono the configuration comes from the assembly that first asks for it: the tests' App.config, with the stand-in server */
+            /* The tests' App.config points the program's Domain setting at the stand-in server */
             Assert.Equal("http://127.0.0.1:8732", ConfigurationManager.AppSettings["Domain"]);
             Environment.SetEnvironmentVariable("MONO_BROWSER_ENGINE", "webkit");
             Environment.SetEnvironmentVariable("PATH", Path.Combine(Repository, "stubs", "Windows") + Path.PathSeparator + Environment.GetEnvironmentVariable("PATH"));
@@ -65,8 +65,6 @@ namespace ZalraDex.Tests
             messageBoxes.Tick += AnswerMessageBoxes;
             messageBoxes.Start();
         }
-
-        protected DialogResult Answer { get; set; } = DialogResult.OK;
 
         internal Main Start(params string[] args)
         {
@@ -164,7 +162,7 @@ namespace ZalraDex.Tests
             foreach (Form box in Application.OpenForms.Cast<Form>().Where(form => form.GetType().Name == "MessageBoxForm" && form.Visible).ToList())
             {
                 Messages.Add((string)box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(box));
-                box.DialogResult = Answer;
+                box.DialogResult = DialogResult.OK;
             }
         }
 
