@@ -80,10 +80,9 @@ namespace ZalraDex.Stubs
             try
             {
                 string path = context.Request.Url.AbsolutePath;
-                XmlElement data = LoadData();
                 if (context.Request.HttpMethod == "POST" && path.EndsWith(".asmx", StringComparison.Ordinal))
                 {
-                    Send(response, "text/xml; charset=utf-8", Encoding.UTF8.GetBytes(Soap(context.Request, data)));
+                    Send(response, "text/xml; charset=utf-8", Encoding.UTF8.GetBytes(Soap(context.Request)));
                 }
                 else if (path == "/Login")
                 {
@@ -109,8 +108,9 @@ namespace ZalraDex.Stubs
             }
         }
 
-        private string Soap(HttpListenerRequest request, XmlElement data)
+        private string Soap(HttpListenerRequest request)
         {
+            XmlElement data = LoadData();
             var envelope = new XmlDocument();
             using (var reader = new StreamReader(request.InputStream, Encoding.UTF8))
             {
