@@ -27,6 +27,7 @@ namespace Mono.WebKit
         private Control control;
         private Page page;
         private int loads;
+        private int shown;
         private LoadFinishedEventHandler loadFinished;
 
         public bool Load(IntPtr handle, int width, int height)
@@ -74,6 +75,7 @@ namespace Mono.WebKit
 
             LoadStarted?.Invoke(this, new LoadStartedEventArgs(next.Url, string.Empty));
             page = next;
+            shown = load;
             LoadCommited?.Invoke(this, new LoadCommitedEventArgs(next.Url));
             ProgressChanged?.Invoke(this, new Mono.WebBrowser.ProgressChangedEventArgs(1, 1));
             loadFinished?.Invoke(this, new LoadFinishedEventArgs(next.Url));
@@ -160,13 +162,17 @@ namespace Mono.WebKit
 
         /// <summary>
         /// WebBrowser.Refresh(), which Mono's Windows Forms also calls when the form is disabled or enabled
-        /// (a message box): the current page is loaded again, from the HTML it has.
+        /// (a message box): a load under way is the page last asked for, and its end makes the control ready;
+        /// otherwise the page on show completes again, at once, as the program may wait for the control
+        /// without letting the UI thread run right after the message box.
         /// </summary>
         void INavigation.Reload(ReloadOption option)
         {
-            string html = page.DocumentElement.OuterHTML;
-            Start(page.Url, () => html);
-        } // WebBrowser.Refresh(), which Windows Forms calls to repaint: nothing to repaint
+            if (shown == loads)
+            {
+                Show(page, loads);
+            }
+        }
         void INavigation.Stop() => throw new NotImplementedException();
     }
 

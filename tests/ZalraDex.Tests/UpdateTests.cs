@@ -26,6 +26,18 @@ namespace ZalraDex.Tests
         }
 
         [Fact]
+        public void DeclinedOptionalUpdateGoesOnToTheLoginPage()
+        {
+            SetData("currentVersion", "9.0.0");
+            Activate(Sha256(DeviceToken));
+
+            Start();
+            PumpUntil(() => Main.Text == LoginPageTitle);
+
+            Assert.Equal(new[] { "There is an update available for the ETC Vault ,\nwould you like to install it now?" }, Messages);
+        }
+
+        [Fact]
         public void UpdateThatDoesNotMatchItsHashIsNotStarted()
         {
             Start();
