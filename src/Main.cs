@@ -744,7 +744,8 @@ namespace ZalraDex
                         {
                             throw new TimeoutException("WebBrowser.IsBusy for more than 30 seconds");
                         }
-                        Thread.Sleep(1000);
+                        Application.DoEvents();
+                        Thread.Sleep(10);
                     }
                     WebBrowser.Navigate(new Uri(LoginPage), null, null, ZalraDexHeaders);
                 }
@@ -1090,7 +1091,8 @@ namespace ZalraDex
                     {
                         throw new TimeoutException("WebBrowser.IsBusy for more than 30 seconds");
                     }
-                    Thread.Sleep(1000);
+                    Application.DoEvents();
+                    Thread.Sleep(10);
                 }
                 WebBrowser.DocumentText = "<!DOCTYPE html><html><head><title>" + title + "</title></head><body style='background-color:#D6D8DC'>" + body + "</body></html>";
             }

@@ -33,6 +33,24 @@ namespace ZalraDex.Tests
         }
 
         [Fact]
+        public void SetupLoginLeftWhileAPageLoadsGoesBackToTheLoginPage()
+        {
+            Activate(Sha256(DeviceToken));
+            Start();
+            PumpUntil(() => Main.Text == LoginPageTitle);
+
+            /* A link of the Login page followed, and the setup login left before that page has loaded */
+            Get<WebBrowser>("WebBrowser").Navigate(Link("http://127.0.0.1:8732/Login?help=1").GetAttribute("href"));
+            Get<ToolStripMenuItem>("SetupToolStripMenuItem").PerformClick();
+            Get<Button>("SetupPasswordCancelGrantAccessButton").PerformClick();
+            PumpUntil(() => !Get<WebBrowser>("WebBrowser").IsBusy);
+
+            Assert.Empty(Messages);
+            Assert.Equal(LoginPageTitle, Main.Text);
+            Assert.True(Get<WebBrowser>("WebBrowser").Visible);
+        }
+
+        [Fact]
         public void SetModeWritesAndDeletesTheKioskValues()
         {
             Start();
