@@ -328,6 +328,7 @@ namespace ZalraDex
                 catch (WebException ex) when (ex.InnerException is UnauthorizedAccessException)
                 {
                     MessageBox.Show("Could not save the ETC Vault updater to run the update, please try downloading the update from the website or contact your network admin for help.", "Download Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    return;
                 }
 
                 string fileHash = "NoHash";
