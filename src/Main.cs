@@ -39,7 +39,7 @@ namespace ZalraDex
         #endregion
 
         #region Global Values
-        private string ZalraDexHeaders => "user_host: " + Dns.GetHostName() + "\n\rcompany_login: " + companyLogin + "\n\r" + (string.IsNullOrEmpty(username) ? string.Empty : "login_name: " + username + "\n\r");
+        private string ZalraDexHeaders => "user_host: " + Dns.GetHostName() + "\r\ncompany_login: " + companyLogin + "\r\n" + (string.IsNullOrEmpty(username) ? string.Empty : "login_name: " + username + "\r\n");
         private readonly bool isDedicated = Reg.IsValueSet(Reg.Hive.CurrentUser, @"Software\Microsoft\Windows NT\CurrentVersion\Winlogon", "Shell", Application.ExecutablePath);
         private readonly StringBuilder startupLog = new StringBuilder("Startup Log:<br />");
         private int retries;
