@@ -609,7 +609,7 @@ namespace ZalraDex
             }
 
             /// <summary>
-            /// Windows 10 - Windows 10
+            /// Windows 10 - Windows 10 / Windows Server 2016, 2019, 2022, 2025
             /// Windows NT 6.3 - Windows 8.1 / Windows Server 2012 R2
             /// Windows NT 6.2 - Windows 8 / Windows Server 2012
             /// Windows NT 6.1 - Windows 7 / Windows Server 2008 R2
@@ -677,7 +677,7 @@ namespace ZalraDex
                         break;
 
                     case 10:
-                        osName = "Windows 10";
+                        osName = "Windows " + (isServer ? "Server " + (osInfo.Version.Build >= 26100 ? "2025" : osInfo.Version.Build >= 20348 ? "2022" : osInfo.Version.Build >= 17763 ? "2019" : "2016") : "10");
                         break;
                 }
 
@@ -702,9 +702,9 @@ namespace ZalraDex
                         break;
 
                     case 10:
-                        var revision = osInfo.Version.Revision;
+                        var build = osInfo.Version.Build;
 
-                        if (revision == 2222)
+                        if (build == 2222)
                         {
                             osName = "Windows 98 Second Edition";
                         }
