@@ -67,7 +67,7 @@ namespace ZalraDex
             this.CompanyLoginLabel = new System.Windows.Forms.Label();
             this.CompanyLoginTextBox = new System.Windows.Forms.TextBox();
             this.PasswordTextBox = new System.Windows.Forms.TextBox();
-            this.GrandAccessButton = new System.Windows.Forms.Button();
+            this.GrantAccessButton = new System.Windows.Forms.Button();
             this.CancelGrantAccessButton = new System.Windows.Forms.Button();
             this.SetupPasswordPanel = new System.Windows.Forms.Panel();
             this.SetupPasswordTitleLabel = new System.Windows.Forms.Label();
@@ -307,7 +307,7 @@ namespace ZalraDex
             this.ActivatePanel.Controls.Add(this.CompanyLoginLabel);
             this.ActivatePanel.Controls.Add(this.CompanyLoginTextBox);
             this.ActivatePanel.Controls.Add(this.PasswordTextBox);
-            this.ActivatePanel.Controls.Add(this.GrandAccessButton);
+            this.ActivatePanel.Controls.Add(this.GrantAccessButton);
             this.ActivatePanel.Controls.Add(this.CancelGrantAccessButton);
             this.ActivatePanel.Location = new System.Drawing.Point(343, 35);
             this.ActivatePanel.Name = "ActivatePanel";
@@ -374,17 +374,17 @@ namespace ZalraDex
             this.PasswordTextBox.Size = new System.Drawing.Size(200, 22);
             this.PasswordTextBox.TabIndex = 2;
             // 
-            // GrandAccessButton
+            // GrantAccessButton
             // 
-            this.GrandAccessButton.AutoSize = true;
-            this.GrandAccessButton.Font = new System.Drawing.Font("Microsoft Sans Serif", 9.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-            this.GrandAccessButton.Location = new System.Drawing.Point(40, 201);
-            this.GrandAccessButton.Name = "GrandAccessButton";
-            this.GrandAccessButton.Size = new System.Drawing.Size(100, 26);
-            this.GrandAccessButton.TabIndex = 3;
-            this.GrandAccessButton.Text = "Grant Access";
-            this.GrandAccessButton.UseVisualStyleBackColor = true;
-            this.GrandAccessButton.Click += new System.EventHandler(this.GrantAccessButton_Click);
+            this.GrantAccessButton.AutoSize = true;
+            this.GrantAccessButton.Font = new System.Drawing.Font("Microsoft Sans Serif", 9.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.GrantAccessButton.Location = new System.Drawing.Point(40, 201);
+            this.GrantAccessButton.Name = "GrantAccessButton";
+            this.GrantAccessButton.Size = new System.Drawing.Size(100, 26);
+            this.GrantAccessButton.TabIndex = 3;
+            this.GrantAccessButton.Text = "Grant Access";
+            this.GrantAccessButton.UseVisualStyleBackColor = true;
+            this.GrantAccessButton.Click += new System.EventHandler(this.GrantAccessButton_Click);
             // 
             // CancelGrantAccessButton
             // 
@@ -538,7 +538,7 @@ namespace ZalraDex
         private System.Windows.Forms.Button SetModeButton;
         private System.Windows.Forms.Button RemoveButton;
         private System.Windows.Forms.Panel ActivatePanel;
-        private System.Windows.Forms.Button GrandAccessButton;
+        private System.Windows.Forms.Button GrantAccessButton;
         private System.Windows.Forms.Button CancelGrantAccessButton;
         private System.Windows.Forms.Label CompanyLoginLabel;
         private System.Windows.Forms.TextBox CompanyLoginTextBox;

@@ -454,9 +454,9 @@ namespace ZalraDex
                 }
             }
 
-            if (!GrandAccessButton.IsDisposed)
+            if (!GrantAccessButton.IsDisposed)
             {
-                AcceptButton = GrandAccessButton;
+                AcceptButton = GrantAccessButton;
             }
             #endregion
         }

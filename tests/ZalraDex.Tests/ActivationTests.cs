@@ -12,7 +12,7 @@ namespace ZalraDex.Tests
             Get<TextBox>("CompanyLoginTextBox").Text = CompanyLogin;
             Get<TextBox>("PasswordTextBox").Text = KeyCode;
 
-            Get<Button>("GrandAccessButton").PerformClick();
+            Get<Button>("GrantAccessButton").PerformClick();
             PumpUntil(() => Main.Text == LoginPageTitle);
 
             Assert.Equal(CompanyLogin, GetValue(AppKey, "CompanyLogin"));
@@ -26,10 +26,10 @@ namespace ZalraDex.Tests
             Start();
             Get<TextBox>("CompanyLoginTextBox").Text = CompanyLogin;
             Get<TextBox>("PasswordTextBox").Text = "NW-0000";
-            Get<Button>("GrandAccessButton").PerformClick();
+            Get<Button>("GrantAccessButton").PerformClick();
             Get<TextBox>("CompanyLoginTextBox").Text = string.Empty;
             Get<TextBox>("PasswordTextBox").Text = string.Empty;
-            Get<Button>("GrandAccessButton").PerformClick();
+            Get<Button>("GrantAccessButton").PerformClick();
 
             Assert.Equal(new[] { "Incorrect activation information", "Incorrect activation information" }, Messages);
             Assert.Null(GetValue(AppKey, "CompanyLogin"));
