@@ -74,7 +74,7 @@ namespace ZalraDex
             this.SetupPasswordLabel = new System.Windows.Forms.Label();
             this.SetupPasswordTextBox = new System.Windows.Forms.TextBox();
             this.SetupPasswordSetupButton = new System.Windows.Forms.Button();
-            this.SetupPasswordCancelGrantAccessButton = new System.Windows.Forms.Button();
+            this.SetupPasswordCancelButton = new System.Windows.Forms.Button();
             this.WebBrowser = new System.Windows.Forms.WebBrowser();
             this.ProgressBar = new System.Windows.Forms.ProgressBar();
             this.MenuStrip.SuspendLayout();
@@ -405,7 +405,7 @@ namespace ZalraDex
             this.SetupPasswordPanel.Controls.Add(this.SetupPasswordLabel);
             this.SetupPasswordPanel.Controls.Add(this.SetupPasswordTextBox);
             this.SetupPasswordPanel.Controls.Add(this.SetupPasswordSetupButton);
-            this.SetupPasswordPanel.Controls.Add(this.SetupPasswordCancelGrantAccessButton);
+            this.SetupPasswordPanel.Controls.Add(this.SetupPasswordCancelButton);
             this.SetupPasswordPanel.Location = new System.Drawing.Point(343, 294);
             this.SetupPasswordPanel.Name = "SetupPasswordPanel";
             this.SetupPasswordPanel.Size = new System.Drawing.Size(300, 180);
@@ -453,17 +453,17 @@ namespace ZalraDex
             this.SetupPasswordSetupButton.UseVisualStyleBackColor = true;
             this.SetupPasswordSetupButton.Click += new System.EventHandler(this.SetupPasswordSetupButton_Click);
             // 
-            // SetupPasswordCancelGrantAccessButton
+            // SetupPasswordCancelButton
             // 
-            this.SetupPasswordCancelGrantAccessButton.AutoSize = true;
-            this.SetupPasswordCancelGrantAccessButton.Font = new System.Drawing.Font("Microsoft Sans Serif", 9.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-            this.SetupPasswordCancelGrantAccessButton.Location = new System.Drawing.Point(159, 128);
-            this.SetupPasswordCancelGrantAccessButton.Name = "SetupPasswordCancelGrantAccessButton";
-            this.SetupPasswordCancelGrantAccessButton.Size = new System.Drawing.Size(75, 26);
-            this.SetupPasswordCancelGrantAccessButton.TabIndex = 4;
-            this.SetupPasswordCancelGrantAccessButton.Text = "Exit";
-            this.SetupPasswordCancelGrantAccessButton.UseVisualStyleBackColor = true;
-            this.SetupPasswordCancelGrantAccessButton.Click += new System.EventHandler(this.SetupPasswordCancelGrantAccessButton_Click);
+            this.SetupPasswordCancelButton.AutoSize = true;
+            this.SetupPasswordCancelButton.Font = new System.Drawing.Font("Microsoft Sans Serif", 9.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.SetupPasswordCancelButton.Location = new System.Drawing.Point(159, 128);
+            this.SetupPasswordCancelButton.Name = "SetupPasswordCancelButton";
+            this.SetupPasswordCancelButton.Size = new System.Drawing.Size(75, 26);
+            this.SetupPasswordCancelButton.TabIndex = 4;
+            this.SetupPasswordCancelButton.Text = "Exit";
+            this.SetupPasswordCancelButton.UseVisualStyleBackColor = true;
+            this.SetupPasswordCancelButton.Click += new System.EventHandler(this.SetupPasswordCancelButton_Click);
             // 
             // WebBrowser
             // 
@@ -549,7 +549,7 @@ namespace ZalraDex
         private System.Windows.Forms.Label SetupPasswordLabel;
         private System.Windows.Forms.TextBox SetupPasswordTextBox;
         private System.Windows.Forms.Button SetupPasswordSetupButton;
-        private System.Windows.Forms.Button SetupPasswordCancelGrantAccessButton;
+        private System.Windows.Forms.Button SetupPasswordCancelButton;
         private System.Windows.Forms.WebBrowser WebBrowser;
         private System.Windows.Forms.Label GrantAccessTitle;
         private System.Windows.Forms.ToolStripMenuItem AboutToolStripMenuItem;

@@ -815,7 +815,7 @@ namespace ZalraDex
                 ErrorReport("SetupToolStripMenuItem_Click", exc);
             }
         }
-        private void SetupPasswordCancelGrantAccessButton_Click(object sender, EventArgs e)
+        private void SetupPasswordCancelButton_Click(object sender, EventArgs e)
         {
             ShowWebBrowser();
         }

@@ -42,7 +42,7 @@ namespace ZalraDex.Tests
             /* A link of the Login page followed, and the setup login left before that page has loaded */
             Get<WebBrowser>("WebBrowser").Navigate(Link("http://127.0.0.1:8732/Login?help=1").GetAttribute("href"));
             Get<ToolStripMenuItem>("SetupToolStripMenuItem").PerformClick();
-            Get<Button>("SetupPasswordCancelGrantAccessButton").PerformClick();
+            Get<Button>("SetupPasswordCancelButton").PerformClick();
             PumpUntil(() => !Get<WebBrowser>("WebBrowser").IsBusy);
 
             Assert.Empty(Messages);
