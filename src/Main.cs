@@ -335,10 +335,10 @@ namespace ZalraDex
 
                 if (!fileHash.Equals(updateHash, StringComparison.Ordinal))
                 {
-                    using (SHA256 sHA256 = SHA256.Create())
+                    using (SHA256 sha256 = SHA256.Create())
                     using (var fs = new FileStream(filePath, FileMode.Open, FileAccess.Read))
                     {
-                        fileHash = BitConverter.ToString(sHA256.ComputeHash(fs)).Replace("-", string.Empty);
+                        fileHash = BitConverter.ToString(sha256.ComputeHash(fs)).Replace("-", string.Empty);
                     }
                 }
 
