@@ -693,18 +693,14 @@ namespace ZalraDex
             private static string ForWin32Windows(OperatingSystem osInfo)
             {
                 var osName = "Unknown";
-                int minor = osInfo.Version.Minor;
-
-                switch (minor)
+                switch (osInfo.Version.Minor)
                 {
                     case 0:
                         osName = "Windows 95";
                         break;
 
                     case 10:
-                        var build = osInfo.Version.Build;
-
-                        if (build == 2222)
+                        if (osInfo.Version.Build == 2222)
                         {
                             osName = "Windows 98 Second Edition";
                         }

@@ -1133,9 +1133,7 @@ namespace ZalraDex
         {
             try
             {
-                DateTime time = DateTime.Now;
-                StringBuilder stringBuilder;
-                stringBuilder = new StringBuilder(time.ToString("G", Security.ServerCulture) + " Error...<br />");
+                StringBuilder stringBuilder = new StringBuilder(DateTime.Now.ToString("G", Security.ServerCulture) + " Error...<br />");
                 stringBuilder.Append("<br />ETC Vault Version=" + Application.ProductVersion);
                 stringBuilder.Append("<br />OS Version=" + OSVersionInfo.GetOSVersionInfo().FullName);
                 stringBuilder.Append("<br />Code Location=" + codeLocation);
